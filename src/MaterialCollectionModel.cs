@@ -20,7 +20,7 @@ namespace TunnelDesigner
         private Dictionary<ProfileSection, MaterialSequenceModel> _P2DToMSM;
         // Set, get, Sequences functions.
         public MaterialCollectionModel(string name, TunnelDesignModel t) : base(name, "MaterialCollectionModel", SequenceType.MATERIAL, t) { }
-        public MaterialCollectionModel(MaterialCollectionModel m, TunnelDesignModel t) : base(m,t) { CloneData(m); }
+        public MaterialCollectionModel(MaterialCollectionModel m, TunnelDesignModel t) : base(m,t) { }
         public override void fromXML(XObjectElement xData, XDocumentWithMetadata xDoc)
         {
             base.fromXML(xData, xDoc);
