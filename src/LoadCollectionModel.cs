@@ -12,7 +12,7 @@ namespace TunnelDesigner
     {
         // Set, get, Sequences functions.
         public LoadCollectionModel(string name, TunnelDesignModel t) : base(name, "LoadCollectionModel", SequenceType.LOADS, t) { }
-        public LoadCollectionModel(MaterialCollectionModel m, TunnelDesignModel t) : base(m,t) { CloneData(m); }
+        public LoadCollectionModel(LoadCollectionModel m, TunnelDesignModel t) : base(m,t) { }
         /// <summary>
         /// Returns a new list on each call, so adding to it leaves the collection unchanged; a
         /// sequence of another type makes the cast throw.
