@@ -12,7 +12,7 @@ using Tooler;
 namespace TunnelDesigner
 {
     /// <summary>
-    /// Model CollectionModel for the tunnel design.
+    /// Material collection model for the tunnel design.
     /// </summary> 
     public class MaterialCollectionModel : SequenceModel
     {
@@ -98,7 +98,7 @@ namespace TunnelDesigner
         }
         // Clone.
         public override object Clone(object parentModel) {
-            if (!(parentModel is TunnelDesignModel)) return null; MaterialCollectionModel tdm = new MaterialCollectionModel(Name, parentModel as TunnelDesignModel); tdm.CloneData(this); return tdm;
+            if (!(parentModel is TunnelDesignModel)) return null; MaterialCollectionModel mc = new MaterialCollectionModel(Name, parentModel as TunnelDesignModel); mc.CloneData(this); return mc;
         }
         /// <summary>
         /// Each sequence overwrites msgs in turn, so the last one's message is returned; the result
@@ -112,9 +112,9 @@ namespace TunnelDesigner
             // be the same region, and PolygonalRegions must be at least as long.
             for (int n = 0; n < _Tunnel.Profile.PolygonalRegions2D.Count(); n++)
             {
-                ProfileSection p2d = _Tunnel.Profile.PolygonalRegions[n];
+                ProfileSection planarSection = _Tunnel.Profile.PolygonalRegions[n];
                 ProfileSection polygon2D = _Tunnel.Profile.PolygonalRegions2D[n];
-                MaterialSequenceModel msm = new MaterialSequenceModel(this, p2d.Name, polygon2D, p2d, null);
+                MaterialSequenceModel msm = new MaterialSequenceModel(this, planarSection.Name, polygon2D, planarSection, null);
                 _Sequences.Add(msm);
                 _P2DToMSM[polygon2D] = msm;
             }
