@@ -92,7 +92,7 @@ namespace TunnelDesigner
             // tunnel.
             if (_ParentModel is SequenceModel)
             {
-                (_ParentModel as SequenceModel)?.RemoveSequence(this);
+                (_ParentModel as SequenceModel).RemoveSequence(this);
             }
             else
             { 
@@ -180,8 +180,7 @@ namespace TunnelDesigner
                     var gkey = "<!Tunnel>" + this.ID + "Geometry3D" + i.ToString();
                     if (xDoc.ArbitraryData.ContainsKey(gkey))
                     {
-                        devDept.Eyeshot.Entities.Entity data = xDoc.ArbitraryData[gkey] as devDept.Eyeshot.Entities.Entity;
-                        Geometry3D.Add(data);
+                        Geometry3D.Add(xDoc.ArbitraryData[gkey] as Entity);
                     }
                 }
             }
@@ -195,8 +194,7 @@ namespace TunnelDesigner
                     var pkey = "<!Tunnel>" + this.ID + "Planar3D" + i.ToString();
                     if (xDoc.ArbitraryData.ContainsKey(pkey))
                     {
-                        devDept.Eyeshot.Entities.Entity data = xDoc.ArbitraryData[pkey] as devDept.Eyeshot.Entities.Entity;
-                        Planar3D.Add(data);
+                        Planar3D.Add(xDoc.ArbitraryData[pkey] as Entity);
                     }
                 }
             }

@@ -225,7 +225,6 @@ namespace TunnelDesigner
                 var pntC = c.PointAt(q);
 
                 var s = pnt.DistanceTo(pntC);
-                var s0 = s;
 
                 // The distance to the closest point is normally about 0, so the minimum edge
                 // length is used instead. Example: edge length 10 gives tangents at t−3 and t+3.
@@ -234,10 +233,8 @@ namespace TunnelDesigner
 
                 var delta = 0.3 * s;
 
-                ICurve c1 = c;
-
-                var tan1 = c1.TangentAt(t - delta);
-                var tan2 = c1.TangentAt(t + delta);
+                var tan1 = c.TangentAt(t - delta);
+                var tan2 = c.TangentAt(t + delta);
                 
                 // A missing one-sided tangent falls back to the tangent at t.
                 if (tan1 == null) // sharp edge line
@@ -279,9 +276,7 @@ namespace TunnelDesigner
 
         public object Clone()
         {
-            var c = new SequenceSubCurve(this);
-
-            return c;
+            return new SequenceSubCurve(this);
         }
     }
 }
